@@ -1,0 +1,11 @@
+namespace Jalbevan.Application.Services;
+
+/// <summary>
+/// Has no state or members, and the constructor does nothing.
+/// </summary>
+internal class DiaperService
+{
+	public DiaperService()
+	{
+	}
+}
