@@ -1,0 +1,21 @@
+namespace Jalbevan.Domain.DTO.Create;
+
+public class CreateDiaperDTO
+{
+    public string Title { get; set; } = string.Empty;
+    public string Description { get; set; } = string.Empty;
+    public long StateId { get; set; }
+    public long CityId { get; set; }
+    public string Phone { get; set; } = string.Empty;
+    public string Adress { get; set; } = string.Empty;
+    public decimal ExchangeValue { get; set; }
+    public long UserId { get; set; }
+
+    public string Brand { get; set; } = string.Empty;
+    public string Size { get; set; } = string.Empty;
+    public string? Model { get; set; }
+    public string? DesiredSize { get; set; }
+    public bool AcceptsOtherBrands { get; set; }
+    public string? AcceptedBrands { get; set; }
+    public string? PhotoPackage { get; set; }
+}

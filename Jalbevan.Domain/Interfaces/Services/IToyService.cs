@@ -1,0 +1,5 @@
+namespace Jalbevan.Domain.Interfaces.Services;
+
+public interface IToyService
+{
+}
