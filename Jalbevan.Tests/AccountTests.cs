@@ -99,7 +99,7 @@ public class AccountTests : IClassFixture<ApiFactory>
     [Fact]
     public async Task CitiesAreFilteredByState()
     {
-        var sc = await _factory.SeedStateAsync("SC", "Joinville", "Blumenau");
+        var (sc, _) = await _factory.SeedStateAsync("SC", "Joinville", "Blumenau");
         await _factory.SeedStateAsync("RS", "Pelotas");
         using var scope = _factory.Services.CreateScope();
 

@@ -25,15 +25,16 @@ public class ApiFactory : WebApplicationFactory<Program>
 
     public T Get<T>(IServiceScope scope) where T : notnull => scope.ServiceProvider.GetRequiredService<T>();
 
-    public async Task<State> SeedStateAsync(string uf, params string[] cities)
+    public async Task<(State State, List<City> Cities)> SeedStateAsync(string uf, params string[] names)
     {
         using var scope = Services.CreateScope();
         var db = Get<JalbevanDbContext>(scope);
         var state = new State { Name = $"Estado {uf}", UF = uf };
+        var cities = names.Select(c => new City { Name = c, State = state }).ToList();
         db.States.Add(state);
-        db.Cities.AddRange(cities.Select(c => new City { Name = c, State = state }));
+        db.Cities.AddRange(cities);
         await db.SaveChangesAsync();
-        return state;
+        return (state, cities);
     }
 
     protected override void Dispose(bool disposing)

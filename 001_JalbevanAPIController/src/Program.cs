@@ -19,12 +19,16 @@ builder.Services.AddScoped<IUserRepository, UserRepository>();
 builder.Services.AddScoped<IPasswordResetTokenRepository, PasswordResetTokenRepository>();
 builder.Services.AddScoped<IStateRepository, StateRepository>();
 builder.Services.AddScoped<ICityRepository, CityRepository>();
+builder.Services.AddScoped<IDiaperRepository, DiaperRepository>();
+builder.Services.AddScoped<IToyRepository, ToyRepository>();
+builder.Services.AddScoped<IAdRepository, AdRepository>();
 
 builder.Services.AddScoped<IUsersService, UsersService>();
 builder.Services.AddScoped<IAuthService, AuthService>();
 builder.Services.AddScoped<IStateService, StateService>();
 builder.Services.AddScoped<ICityService, CityService>();
 builder.Services.AddScoped<IToyService, ToyService>();
+builder.Services.AddScoped<IAdService, AdService>();
 
 var app = builder.Build();
 
