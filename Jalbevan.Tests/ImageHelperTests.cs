@@ -1,6 +1,7 @@
 using Jalbevan.Application.Helpers;
 using SixLabors.ImageSharp;
 using SixLabors.ImageSharp.Formats.Jpeg;
+using SixLabors.ImageSharp.Formats.Png;
 using SixLabors.ImageSharp.PixelFormats;
 
 namespace Jalbevan.Tests;
@@ -10,7 +11,7 @@ public class ImageHelperTests
     public static string PngDataUri(int width, int height)
     {
         using var image = new Image<Rgba32>(width, height, Color.Orange);
-        return image.ToBase64String(SixLabors.ImageSharp.Formats.Png.PngFormat.Instance);
+        return image.ToBase64String(PngFormat.Instance);
     }
 
     [Fact]
