@@ -1,13 +1,16 @@
 using System.IdentityModel.Tokens.Jwt;
 using System.Net;
 using System.Net.Http.Json;
+using System.Net.Mail;
 using System.Text.RegularExpressions;
+using System.Web;
 using Jalbevan.Domain.DTO.Create;
 using Jalbevan.Domain.DTO.Request;
 using Jalbevan.Domain.DTO.Responses;
 using Jalbevan.Domain.Entities;
 using Jalbevan.Domain.Interfaces.Repositories;
 using Jalbevan.Domain.Interfaces.Services;
+using Microsoft.AspNetCore.Hosting;
 using Microsoft.Extensions.DependencyInjection;
 
 namespace Jalbevan.Tests;
@@ -45,7 +48,10 @@ public class AccountTests : IClassFixture<ApiFactory>
         Assert.Equal(HttpStatusCode.OK, forgot.StatusCode);
 
         var mail = _factory.Smtp.ReceivedEmail.Last(m => m.ToAddresses[0].Address == user.Email);
-        var token = Regex.Match(mail.MessageParts[0].BodyData, "token=([^']+)'").Groups[1].Value;
+        var link = Regex.Match(mail.MessageParts[0].BodyData, "href='([^']+)'").Groups[1].Value;
+        // Read as the reset page would: an unescaped '+' in the query comes back as a space.
+        var token = HttpUtility.ParseQueryString(new Uri(link).Query)["token"]!;
+        Assert.EndsWith("token=" + Uri.EscapeDataString(token), link);
         var reset = new ResetPasswordDTO { Token = token, NewPassword = "nova-senha" };
 
         Assert.Equal(HttpStatusCode.OK, (await client.PostAsJsonAsync("/api/password/reset", reset)).StatusCode);
@@ -56,6 +62,12 @@ public class AccountTests : IClassFixture<ApiFactory>
         Assert.Equal(HttpStatusCode.BadRequest, (await client.PostAsJsonAsync("/api/password/reset", reset)).StatusCode);
         var unknown = await client.PostAsJsonAsync("/api/password/forgot", new ForgotPasswordDTO { Email = "ninguem@familia.example" });
         Assert.Equal(HttpStatusCode.NotFound, unknown.StatusCode);
+
+        // With TLS on, a server that offers none gets no login or message.
+        using var tls = _factory.WithWebHostBuilder(b => b.UseSetting("Email:EnableSsl", "true"));
+        using var scope = tls.Services.CreateScope();
+        await Assert.ThrowsAsync<SmtpException>(() =>
+            scope.ServiceProvider.GetRequiredService<IEmailService>().SendEmailAsync(user.Email, "Teste", "Teste", false));
     }
 
     [Fact]

@@ -54,13 +54,13 @@ public class AdTests : IClassFixture<ApiFactory>
     {
         var (_, cities) = await _factory.SeedStateAsync("AC", "Rio Branco");
 
-        await AdsAsync(s => s.CreateDiaperAdAsync(Diaper(101, cities[0], "Fraldas G")));
+        await AdsAsync(s => s.CreateDiaperAdAsync(Diaper(101, cities[0], "Fraldas <G>")));
 
         var diaper = Assert.IsType<Diaper>(Assert.Single(await StoredAdsAsync(101)));
-        Assert.Equal("Fraldas G", diaper.Title);
+        Assert.Equal("Fraldas <G>", diaper.Title);
         Assert.True(diaper.Active);
         Assert.Contains(_factory.Smtp.ReceivedEmail, m => m.Subject == "Novo anúncio de fralda - Jalbevan"
-            && m.MessageParts[0].BodyData.Contains("Fraldas G"));
+            && m.MessageParts[0].BodyData.Contains("Fraldas &lt;G&gt;"));
     }
 
     [Fact]
@@ -68,13 +68,16 @@ public class AdTests : IClassFixture<ApiFactory>
     {
         var (_, cities) = await _factory.SeedStateAsync("AL", "Maceió");
 
-        await AdsAsync(s => s.CreateToyAdAsync(Toy(102, cities[0], ImageHelperTests.PngDataUri(1600, 400))));
+        var dto = Toy(102, cities[0], ImageHelperTests.PngDataUri(1600, 400));
+        dto.Brand = "Marca <X>";
+        await AdsAsync(s => s.CreateToyAdAsync(dto));
 
         var toy = Assert.IsType<Toy>(Assert.Single(await StoredAdsAsync(102)));
         using var photo = Image.Load(Convert.FromBase64String(toy.Photos.Single()), out var format);
         Assert.Equal(JpegFormat.Instance, format);
         Assert.Equal(800, photo.Width);
-        Assert.Contains(_factory.Smtp.ReceivedEmail, m => m.Subject == "Novo anúncio de brinquedo - Jalbevan");
+        Assert.Contains(_factory.Smtp.ReceivedEmail, m => m.Subject == "Novo anúncio de brinquedo - Jalbevan"
+            && m.MessageParts[0].BodyData.Contains("Marca &lt;X&gt;"));
     }
 
     [Fact]

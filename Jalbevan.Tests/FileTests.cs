@@ -36,7 +36,7 @@ public class FileTests : IClassFixture<ApiFactory>
     }
 
     [Fact]
-    public async Task OverTenMegabytesThrowsAndUnknownIdIsNotFound()
+    public async Task OverSizeLimitsThrowsAndUnknownIdIsNotFound()
     {
         using var scope = _factory.Services.CreateScope();
         var files = _factory.Get<IBaseFileService>(scope);
@@ -44,6 +44,8 @@ public class FileTests : IClassFixture<ApiFactory>
         await Assert.ThrowsAsync<InvalidOperationException>(() =>
             files.UploadAsync(new MemoryStream(new byte[10 * 1024 * 1024 + 1]), "grande.bin", "application/octet-stream"));
         Assert.Empty(_factory.Get<JalbevanDbContext>(scope).BaseFiles.Where(f => f.FriendlyName == "grande.bin"));
+        await Assert.ThrowsAsync<InvalidOperationException>(() =>
+            files.UploadAsync(new MemoryStream(new byte[1024 * 1024 + 1]), "media.bin", "application/octet-stream", maxSizeMb: 1));
         await Assert.ThrowsAsync<FileNotFoundException>(() => files.GetPresignedUrlByIdAsync(Guid.NewGuid()));
     }
 }

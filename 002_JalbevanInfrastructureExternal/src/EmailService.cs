@@ -29,7 +29,7 @@ namespace Jalbevan.Infrastructure.External
       {
         UseDefaultCredentials = false,
         Credentials = new NetworkCredential(_emailOptions.User, _emailOptions.Password),
-        EnableSsl = false,
+        EnableSsl = _emailOptions.EnableSsl,
         Timeout = 5000
       };
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Configuration;
 using Jalbevan.Application.Helpers;
@@ -63,10 +64,10 @@ namespace Jalbevan.Application.Services
 
             var mensagem = $@"
                     <h2>Novo anúncio de FRALDA</h2>
-                    <p><strong>Título:</strong> {diaper.Title}</p>
-                    <p><strong>Descrição:</strong> {diaper.Description}</p>
-                    <p><strong>Marca:</strong> {diaper.Brand}</p>
-                    <p><strong>Tamanho:</strong> {diaper.Size}</p>
+                    <p><strong>Título:</strong> {WebUtility.HtmlEncode(diaper.Title)}</p>
+                    <p><strong>Descrição:</strong> {WebUtility.HtmlEncode(diaper.Description)}</p>
+                    <p><strong>Marca:</strong> {WebUtility.HtmlEncode(diaper.Brand)}</p>
+                    <p><strong>Tamanho:</strong> {WebUtility.HtmlEncode(diaper.Size)}</p>
                     <p><strong>Valor de troca:</strong> {diaper.ExchangeValue}</p>
                 ";
 
@@ -106,9 +107,9 @@ namespace Jalbevan.Application.Services
 
             var mensagem = $@"
                 <h2>Novo anúncio de BRINQUEDO</h2>
-                <p><strong>Título:</strong> {toy.Title}</p>
-                <p><strong>Descrição:</strong> {toy.Description}</p>
-                <p><strong>Marca:</strong> {toy.Brand}</p>
+                <p><strong>Título:</strong> {WebUtility.HtmlEncode(toy.Title)}</p>
+                <p><strong>Descrição:</strong> {WebUtility.HtmlEncode(toy.Description)}</p>
+                <p><strong>Marca:</strong> {WebUtility.HtmlEncode(toy.Brand)}</p>
                 <p><strong>Categoria:</strong> {toy.ToyCategory}</p>
                 <p><strong>Valor de troca:</strong> {toy.ExchangeValue}</p>
             ";

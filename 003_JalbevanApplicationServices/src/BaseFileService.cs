@@ -16,8 +16,9 @@ public class BaseFileService : IBaseFileService
     }
 
     /// <summary>
-    /// The whole input is copied into memory before the size check, so the 10 MB limit applies to
-    /// the copied bytes. The storage key must parse as a Guid because it becomes HashName.
+    /// The whole input is copied into memory before the size checks, so the 10 MB limit and
+    /// maxSizeMb apply to the copied bytes. The storage key must parse as a Guid because it
+    /// becomes HashName.
     /// </summary>
     public async Task<Guid> UploadAsync(Stream fileStream, string fileName, string contentType, long? userId = null, int maxSizeMb = 5)
     {
@@ -30,6 +31,11 @@ public class BaseFileService : IBaseFileService
         if (ms.Length > maxAllowedBytes)
         {
             throw new InvalidOperationException("Tamanho do arquivo não suportado (máx 10MB).");
+        }
+
+        if (ms.Length > maxSizeMb * 1024L * 1024)
+        {
+            throw new InvalidOperationException($"Tamanho do arquivo não suportado (máx {maxSizeMb}MB).");
         }
 
         Stream streamToUpload = ms;

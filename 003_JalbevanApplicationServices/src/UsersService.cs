@@ -90,7 +90,7 @@ public class UsersService : IUsersService
         await _passwordTokenRepository.SaveChangesAsync();
 
         // Construir link
-        var resetLink = $"https://app.example/reset-password?token={token}";
+        var resetLink = $"https://app.example/reset-password?token={Uri.EscapeDataString(token)}";
 
         // Exemplo simples HTML
         var body = "<p>Olá,</p>" +

@@ -7,4 +7,5 @@ public class EmailOptions
     public string User { get; set; } = string.Empty;
     public string Password { get; set; } = string.Empty;
     public string DefaultOriginMail { get; set; } = string.Empty;
+    public bool EnableSsl { get; set; } = true;
 }
