@@ -13,7 +13,6 @@ using Jalbevan.Domain.Entities;
 using Jalbevan.Domain.Enums;
 using Jalbevan.Domain.Interfaces.Repositories;
 using Jalbevan.Domain.Interfaces.Services;
-using Jalbevan.Domain.Interfaces.Services;
 
 namespace Jalbevan.Application.Services
 {
@@ -37,7 +36,7 @@ namespace Jalbevan.Application.Services
             _emailService = emailService;
         }
 
-        public async Task CreateDiaperAdAsync(Domain.DTO.Create.CreateDiaperDTO dto)
+        public async Task CreateDiaperAdAsync(CreateDiaperDTO dto)
         {
             var diaper = new Diaper
             {
@@ -74,7 +73,7 @@ namespace Jalbevan.Application.Services
             await _emailService.SendEmailAsync("notificacoes@jalbevan.example", "Novo anúncio de fralda - Jalbevan", mensagem, true);
         }
 
-        public async Task CreateToyAdAsync(Domain.DTO.Create.CreateToyDTO dto)
+        public async Task CreateToyAdAsync(CreateToyDTO dto)
         {
             var compressedPhotos = new List<string>();
             

@@ -9,7 +9,6 @@ using Jalbevan.Domain.DTO.Request;
 using Jalbevan.Domain.DTO.Responses;
 using Jalbevan.Domain.Entities;
 using Jalbevan.Domain.Interfaces.Repositories;
-using Jalbevan.Domain.Interfaces.Repositories;
 using Jalbevan.Domain.Interfaces.Services;
 
 namespace Jalbevan.Application.Services

@@ -39,7 +39,7 @@ public class EmailService : IEmailService
 
         using var client = new SmtpClient();
 
-        await client.ConnectAsync("smtpout.secureserver.net", 587, MailKit.Security.SecureSocketOptions.StartTls);
+        await client.ConnectAsync("smtpout.secureserver.net", 587, SecureSocketOptions.StartTls);
         await client.AuthenticateAsync(_emailConfig.User, _emailConfig.Password);
         await client.SendAsync(message);
         // Passing true sends QUIT before the connection closes.
