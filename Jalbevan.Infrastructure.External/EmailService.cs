@@ -25,7 +25,7 @@ namespace Jalbevan.Infrastructure.External
       }
     public async Task SendEmailAsync(string toEmail, string subject, string body, bool isHtml = false)
     {      
-      using SmtpClient? _smtpClient = new SmtpClient(_emailOptions.Host, _emailOptions.Port)
+      using SmtpClient? smtpClient = new SmtpClient(_emailOptions.Host, _emailOptions.Port)
       {
         UseDefaultCredentials = false,
         Credentials = new NetworkCredential(_emailOptions.User, _emailOptions.Password),
@@ -45,7 +45,7 @@ namespace Jalbevan.Infrastructure.External
 
       try
       {
-        await _smtpClient.SendMailAsync(message);
+        await smtpClient.SendMailAsync(message);
       }
       catch(SmtpException ex)
       {
@@ -60,9 +60,8 @@ namespace Jalbevan.Infrastructure.External
     public async Task SendEmailHtmlAsync(string toEmail, string subject, string htmlBody,  bool hasBrandImg = false)
     {
       byte[]? imgBytes = await GetBrandImageAsBytes();
-      string? base64String = Convert.ToBase64String(imgBytes);
 
-      using SmtpClient? _smtpClient = new SmtpClient(_emailOptions.Host, _emailOptions.Port)
+      using SmtpClient? smtpClient = new SmtpClient(_emailOptions.Host, _emailOptions.Port)
       {
         UseDefaultCredentials = false,
         Credentials = new NetworkCredential(_emailOptions.User, _emailOptions.Password),
@@ -80,16 +79,16 @@ namespace Jalbevan.Infrastructure.External
         message.Subject = subject;
         message.IsBodyHtml = true; // Habilitar HTML no corpo do e-mail
 
-        var _resource = new LinkedResource(stream, "image/png")
+        var resource = new LinkedResource(stream, "image/png")
         {
           ContentId = Guid.NewGuid().ToString().Replace("-", "")
         };
 
         if(hasBrandImg)
         {
-          htmlBody = htmlBody.Replace("cid:YourLogoId", "cid:" + _resource.ContentId);
+          htmlBody = htmlBody.Replace("cid:YourLogoId", "cid:" + resource.ContentId);
           AlternateView htmlView = AlternateView.CreateAlternateViewFromString(htmlBody, null, "text/html");
-          htmlView.LinkedResources.Add(_resource);
+          htmlView.LinkedResources.Add(resource);
           message.AlternateViews.Add(htmlView);
         }
         else
@@ -99,7 +98,7 @@ namespace Jalbevan.Infrastructure.External
         }      
         try
         {
-          await _smtpClient.SendMailAsync(message);
+          await smtpClient.SendMailAsync(message);
         }
         catch(SmtpException ex)
         {

@@ -38,8 +38,6 @@ public class BaseFileService : IBaseFileService
             throw new InvalidOperationException($"Tamanho do arquivo não suportado (máx {maxSizeMb}MB).");
         }
 
-        Stream streamToUpload = ms;
-
         // CopyToAsync leaves the position at the end; without rewinding, the storage upload would
         // read zero bytes.
         ms.Position = 0; // reset for upload
@@ -49,7 +47,7 @@ public class BaseFileService : IBaseFileService
         try
         {
             // Upload
-            s3Key = await _storageService.UploadAsync(streamToUpload, contentType);
+            s3Key = await _storageService.UploadAsync(ms, contentType);
 
             var baseFile = new BaseFile
             {
