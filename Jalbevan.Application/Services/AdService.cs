@@ -315,7 +315,7 @@ namespace Jalbevan.Application.Services
             }
 
             // Tenta brinquedo
-            var toy = await _toyRepository.GetByIdAndUserIDAsync(userId, adId);
+            var toy = await _toyRepository.GetByIdAndUserIdAsync(userId, adId);
 
             if (toy != null)
             {
@@ -379,7 +379,7 @@ namespace Jalbevan.Application.Services
             }
 
             // Tenta brinquedo
-            var toy = await _toyRepository.GetByIdAndUserIDAsync(userId, adId);
+            var toy = await _toyRepository.GetByIdAndUserIdAsync(userId, adId);
             if (toy != null)
             {
                 if (toy.PaymentMade)

@@ -9,5 +9,5 @@ public class ToyRepository : AdRepositoryBase<Toy>, IToyRepository
     {
     }
 
-    public Task<Toy?> GetByIdAndUserIDAsync(long userId, int adId) => FindByIdAndUserIdAsync(adId, userId);
+    public Task<Toy?> GetByIdAndUserIdAsync(long userId, int adId) => FindByIdAndUserIdAsync(adId, userId);
 }

@@ -8,5 +8,5 @@ public interface IToyRepository
     Task UpdateAsync(Toy toy);
     Task<List<Toy>> GetActiveAdsAsync();
     Task<Toy?> GetByIdAsync(int id);
-    Task<Toy?> GetByIdAndUserIDAsync(long userId, int adId);
+    Task<Toy?> GetByIdAndUserIdAsync(long userId, int adId);
 }
